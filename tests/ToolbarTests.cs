@@ -63,7 +63,8 @@ namespace BelneVel.Tests
 				Console.SetOut(stdout);
 			}
 			Assert.False(this.Button(this.kcpKeys, StartPlus).Pushed);
-			Assert.Equal("KCP key Stop pressed" + Environment.NewLine + "KCP key Stop released" + Environment.NewLine, console.ToString());
+			Assert.False(this.keys.StartPlusPressed);
+			Assert.Equal("KCP key StartPlus released" + Environment.NewLine + "KCP key Stop pressed" + Environment.NewLine + "KCP key Stop released" + Environment.NewLine, console.ToString());
 		}
 
 		[Fact]

@@ -244,17 +244,20 @@ namespace BelneVel.HmiToolbarCtrl
 
         #region Stop, StartPlus, StartMinus button handlers
         /// <summary>
-        /// Clears both start toggles first so the buttons never stay pushed after a stop.
+        /// Releases both start toggles first, on the toolbar and on the robot, so neither stays
+        /// pushed or held after a stop.
         /// </summary>
         protected void OnStopButtonClick()
         {
             if (this.toolBarButtonStartPlus.Pushed)
             {
                 this.toolBarButtonStartPlus.Pushed = false;
+                this.robot.Kcp.Keys.StartPlus(true);
             }
             if (this.toolBarButtonStartMinus.Pushed)
             {
                 this.toolBarButtonStartMinus.Pushed = false;
+                this.robot.Kcp.Keys.StartMinus(true);
             }
             try
             {

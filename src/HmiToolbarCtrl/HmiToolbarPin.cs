@@ -119,7 +119,7 @@ namespace BelneVel.HmiToolbarCtrl
         #region Pin button handlers
         /// <summary>
         /// Pushed state is saved and reloaded around the image swap so changing ImageIndex does not
-        /// lose the toggle.
+        /// lose the toggle, and the event reports the reloaded state.
         /// </summary>
         protected void OnPinButtonClick()
         {
@@ -134,6 +134,7 @@ namespace BelneVel.HmiToolbarCtrl
             {
                 this.toolBarButtonPin.ImageIndex = (int)ToolBarImageIndex.UnPin;
             }
+            this.LoadProps();
             
             // Fire the Pin button state changed event
             if (this.PinButtonStateChangedHandler != null)
@@ -144,7 +145,6 @@ namespace BelneVel.HmiToolbarCtrl
                     this.toolBarButtonPin.Pushed));
             }
 
-            this.LoadProps();
             this.Refresh();
         }
         #endregion

@@ -60,15 +60,16 @@ namespace BelneVel.KRCStatusBar
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
+            // Guards against re-entrant painting. A nested paint returns before the try, so only
+            // the paint that set the flag clears it in finally, after an early return or an
+            // exception too.
+            if (busyWithPainting)
+            {
+                System.Diagnostics.Trace.Fail("StatusBarEx OnPaint: Already here.........");
+                return;
+            }
             try
             {
-                // Guards against re-entrant painting. The flag is cleared in finally, so an early
-                // return or an exception never leaves it set.
-                if (busyWithPainting)
-                {
-                    System.Diagnostics.Trace.Fail("StatusBarEx OnPaint: Already here.........");
-                    return;
-                }
                 busyWithPainting = true;
 
                 // Painting from a thread other than the UI thread is reported and skipped.

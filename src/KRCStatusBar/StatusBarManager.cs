@@ -130,9 +130,8 @@ namespace BelneVel.KRCStatusBar
 			{
 				PanelContentsProviderFactory.ClearCache();
 				// provSettings is still null if the failure happens before the first provider, for
-				// example while reading the settings; then this line throws
-				// NullReferenceException.
-				throw new ConfigurationException(string.Format("ExceptionProviderInit {0}, {1}", provSettings.Name, provSettings.Type), ex);
+				// example while reading the settings; then the name and type are left blank.
+				throw new ConfigurationException(string.Format("ExceptionProviderInit {0}, {1}", provSettings?.Name, provSettings?.Type), ex);
 			}
 		}
         #endregion
@@ -370,7 +369,9 @@ namespace BelneVel.KRCStatusBar
                             // The width is the text width, plus the icon width and 2 when there is
                             // an icon, plus 10 padding. Example: 60 px of text with a 16 px icon
                             // gives 60 + 18 + 10 = 88.
-                            Size size = sbap.CreateGraphics().MeasureString(param.PanelContents.Text, sbap.Font).ToSize();
+                            Size size;
+                            using (Graphics graphics = sbap.CreateGraphics())
+                                size = graphics.MeasureString(param.PanelContents.Text, sbap.Font).ToSize();
                             if (param.PanelContents.Icon != null)
                                 size.Width += param.PanelContents.Icon.Width + 2;
                             sbap.Width = size.Width + 10;
@@ -383,16 +384,18 @@ namespace BelneVel.KRCStatusBar
                     }
                     if ((param.PanelContents.Changes & PanelContentsProperties.Icon) == PanelContentsProperties.Icon)
                     {
+                        Icon previousIcon = sbap.Icon;
                         if (param.PanelContents.Icon != null)
                         {
                             // The icon is cloned so the panel owns its copy, separate from the
-                            // contents' icon.
+                            // contents' icon; the copy it replaces is disposed.
                             sbap.Icon = (Icon)param.PanelContents.Icon.Clone();
                         }
                         else
                         {
                             sbap.Icon = null;
                         }
+                        if (previousIcon != null) previousIcon.Dispose();
                     }
                     if ((param.PanelContents.Changes & PanelContentsProperties.BorderColor) == PanelContentsProperties.BorderColor)
                     {

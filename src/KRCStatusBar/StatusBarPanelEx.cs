@@ -58,6 +58,8 @@ namespace BelneVel.KRCStatusBar
 			}
 			if ((contents.Changes & PanelContentsProperties.Icon) == PanelContentsProperties.Icon)
 			{
+				// The panel owns its cloned icon and disposes the one it replaces.
+				Icon previousIcon = Icon;
 				if (contents.Icon != null)
 				{
 					Icon = (Icon)contents.Icon.Clone();
@@ -66,6 +68,7 @@ namespace BelneVel.KRCStatusBar
 				{
 					Icon = null;
 				}
+				if (previousIcon != null) previousIcon.Dispose();
 			}
 			if ((contents.Changes & PanelContentsProperties.BorderColor) == PanelContentsProperties.BorderColor)
 			{
@@ -351,6 +354,7 @@ namespace BelneVel.KRCStatusBar
 				{
 					g.DrawString(text, Font, foreBrush, rect, format);
 				}
+				format.Dispose();
 			}
 			catch(Exception ex)
 			{
@@ -371,7 +375,9 @@ namespace BelneVel.KRCStatusBar
 		{
 			base.Dispose (disposing);
 
-			// no contents.Dispose() here, we don't want to destroy shared resources
+			// no contents.Dispose() here, we don't want to destroy shared resources; only the
+			// panel's own clone of the contents' icon is freed
+			if (disposing && contents != null && Icon != null) Icon.Dispose();
 
 		}
 
