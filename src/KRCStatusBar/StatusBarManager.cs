@@ -89,10 +89,10 @@ namespace BelneVel.KRCStatusBar
             if (statusBar == null) throw new ArgumentNullException("statusBar");
             _statusBar = statusBar;
             // ChildConstraints makes the bar honour the preferred sizes set for each panel in
-            // InitAllPanels2.
+            // InitAllAdvPanels.
             statusBar.Alignment = Syncfusion.Windows.Forms.Tools.FlowAlignment.ChildConstraints;
             if (!_isInitialized) throw _initException;
-            InitAllPanels2();
+            InitAllAdvPanels();
 
             _refreshTimer = new System.Windows.Forms.Timer();
             _refreshTimer.Enabled = true;
@@ -148,7 +148,7 @@ namespace BelneVel.KRCStatusBar
             // A configuration without panel descriptions leaves the existing panels in place.
             if (panelDescriptions != null)
             {
-                ((StatusBarEx)(object)_statusBar).Panels.Clear();
+                ((StatusBarEx)_statusBar).Panels.Clear();
                 for (int i = 0; i < panelDescriptions.Length; ++i)
                 {
                     PanelDescription panelDescription = panelDescriptions[i];
@@ -170,14 +170,14 @@ namespace BelneVel.KRCStatusBar
                     panel.MinWidth = panelDescription.MinWidth;
                     panel.Width = panelDescription.Width;
 
-                    ((StatusBarEx)(object)_statusBar).Panels.Add(panel);
+                    ((StatusBarEx)_statusBar).Panels.Add(panel);
                 }
             }
         }
         #endregion
 
-        #region InitAllPanels
-        private static void InitAllPanels2()
+        #region InitAllAdvPanels
+        private static void InitAllAdvPanels()
         {
             StatusBarConfiguration configuration = null;
 
@@ -247,7 +247,7 @@ namespace BelneVel.KRCStatusBar
                     // SetPreferredSize is called after Controls.Add, so the configured MinWidth
                     // becomes the constrained preferred size, replacing the Width set above.
                     _statusBar.Controls.Add(panel);
-                    ((Syncfusion.Windows.Forms.Tools.StatusBarAdv)(object)_statusBar).SetPreferredSize(panel,
+                    ((Syncfusion.Windows.Forms.Tools.StatusBarAdv)_statusBar).SetPreferredSize(panel,
                         new System.Drawing.Size(panelDescription.MinWidth, _statusBar.Height));
                 }
             }
@@ -296,11 +296,11 @@ namespace BelneVel.KRCStatusBar
 			_lastRefresh = DateTime.Now;
 			if (_statusBar is StatusBarEx)
 			{
-				RefreshPanels((StatusBarEx)(object)_statusBar);
+				RefreshPanels((StatusBarEx)_statusBar);
 			}
 			else
 			{
-				RefreshPanels((Syncfusion.Windows.Forms.Tools.StatusBarAdv)(object)_statusBar);
+				RefreshPanels((Syncfusion.Windows.Forms.Tools.StatusBarAdv)_statusBar);
 			}
 
 			_refreshTimer.Start();
