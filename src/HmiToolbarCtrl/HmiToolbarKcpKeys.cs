@@ -137,19 +137,19 @@ namespace BelneVel.HmiToolbarCtrl
 
 														
 			// toolBarButtonStop
-			this.toolBarButtonStop.ImageIndex = 0;
+			this.toolBarButtonStop.ImageIndex = (int) ToolBarImageIndex.Stop;
 			this.toolBarButtonStop.ToolTipText = "Stop";
 		
 			// toolBarSeperator1
 			this.toolBarSeperator1.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
 			
 			// toolBarButtonStartPlus
-			this.toolBarButtonStartPlus.ImageIndex = 1;
+			this.toolBarButtonStartPlus.ImageIndex = (int) ToolBarImageIndex.StartPlus;
 			this.toolBarButtonStartPlus.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
 			this.toolBarButtonStartPlus.ToolTipText = "Start Plus";
 		
 			// toolBarButtonStartMinus
-			this.toolBarButtonStartMinus.ImageIndex = 2;
+			this.toolBarButtonStartMinus.ImageIndex = (int) ToolBarImageIndex.StartMinus;
 			this.toolBarButtonStartMinus.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
 			this.toolBarButtonStartMinus.ToolTipText = "Start Minus";
 		
@@ -157,7 +157,7 @@ namespace BelneVel.HmiToolbarCtrl
 			this.toolBarSeperator2.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
 		
 			// toolBarButtonSafety
-			this.toolBarButtonSafety.ImageIndex = 3;
+			this.toolBarButtonSafety.ImageIndex = (int) ToolBarImageIndex.Safety;
 			this.toolBarButtonSafety.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
 			this.toolBarButtonSafety.ToolTipText = "Safety";
 		

@@ -87,7 +87,7 @@ namespace BelneVel.HmiToolbarCtrl
             // 
             // toolBarButtonPin
             // 
-            this.toolBarButtonPin.ImageIndex = 0;
+            this.toolBarButtonPin.ImageIndex = (int)ToolBarImageIndex.Pin;
             this.toolBarButtonPin.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
             this.toolBarButtonPin.ToolTipText = "Pin";
 
